@@ -1,0 +1,10 @@
+/// <summary>
+/// Per-frame key phases.
+/// </summary>
+public enum KeyState
+{
+    None,
+    Down,
+    Press,
+    Up
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of missions.
+/// </summary>
+public enum MissionType
+{
+    GoTo,
+    GoToTime,
+    Route
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Failure is 0 and Success is 1.
+/// </summary>
+public enum RunResult
+{
+    Failure,
+    Success
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu ("Freedom/Components/Traffic/Vehicle spawn")]
+
+public class SpawnPoint : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Task states.
+/// </summary>
+public enum TaskStatus
+{
+    Running,
+    Ready,
+    Done
+}
