@@ -273,25 +273,12 @@ public static class Easing
 
         public float EaseIn(float t)
         {
-            return 1.0f-this.EaseOut( 1.0f - t );
-       }
+            return this.Calc(t, true);
+        }
 
 		public float EaseOut(float t)
 		{
-			if( t < 4 / 11.0f )
-				return 7.5625f * t * t;
-			if( t < 8 / 11.0f )
-			{
-				t -= 6 / 11.0f;
-				return 7.5625f * t * t + 0.75f;
-			}
-			if( t < 10 / 11.0f )
-			{
-				t -= 9 / 11.0f;
-				return 7.5625f * t * t + 0.9375f;
-			}
-			t -= 10.5f / 11.0f;
-			return 7.5625f * t * t + 0.984375f;
+			return this.Calc(t, false);
 		}
 
 		public float EaseInOut(float t)

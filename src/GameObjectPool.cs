@@ -94,7 +94,10 @@ public class GameObjectPool : MonoBehaviour {
                 // is made.
                 if (!onlyPooled)
                 {
-                    return Instantiate(entries[i].prefab) as GameObject;
+                    GameObject extra = Instantiate(entries[i].prefab) as GameObject;
+                    // Named like the pooled ones, so Pool takes it back.
+                    extra.name = prefab.name;
+                    return extra;
                 }
             }
         }

@@ -319,7 +319,7 @@ public class InterfaceActivity : GUIActivity
             content.height -= 80;
             // Dependiendo del tipo de misión empezada, el mensaje que debe aparecer será diferente
             if (missionControl.CurrentMission != null) {
-                if (missionControl.CurrentMission.Type == MissionType.Animate) {
+                if (missionControl.CurrentMission.Type == MissionType.GoTo) {
                     GUI.Label(content, Localization.instance.Get("ID_ENTERMIS_001") + " " + Localization.instance.Get("ID_TIPOMIS_001"), textWelcomeStyle);
                 } else if (missionControl.CurrentMission.Type == MissionType.GoToTime) {
                     GUI.Label(content, Localization.instance.Get("ID_ENTERMIS_001") + " " + Localization.instance.Get("ID_TIPOMIS_002"), textWelcomeStyle);
@@ -491,7 +491,7 @@ public class InterfaceActivity : GUIActivity
         if (missionControl.CurrentMission != null)
         {
             // Pintamos la misión (el color corresponde al tipo de misión)
-            if (missionControl.CurrentMission.Type == MissionType.Animate) {
+            if (missionControl.CurrentMission.Type == MissionType.GoTo) {
                 GUI.DrawTexture(new Rect(xmargin*2 + levelTexture.width, 20, missionGrisTexture.width, missionGrisTexture.height), missionGrisTexture);
 
                 GUI.DrawTexture(new Rect(Screen.width - missionTimeTexture.width - xmargin, ymargin, missionTimeTexture.width, missionTimeTexture.height), missionTimeTexture);

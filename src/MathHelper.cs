@@ -201,7 +201,7 @@ public sealed class MathHelper {
 			result.x = angleSin * p.x - angleSinInv * p.y;
 			result.y = angleSin * p.y + angleSinInv * p.x;
 			result.z = angleSin * p.z - angleSinInv * p.w;
-			result.w = p.z;
+			result.w = angleSin * p.w + angleSinInv * p.z;
 		}
 
 	    return result;

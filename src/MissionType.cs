@@ -5,5 +5,6 @@ public enum MissionType
 {
     GoTo,
     GoToTime,
-    Route
+    Route,
+    None
 }

@@ -11,6 +11,7 @@ public class SimulatorActivity : Activity
 	protected override void OnInitialize()
 	{
 		Notifications<string>.AddListener("OnActivityInitializated", OnActivityInitializated);
+		Notifications.AddListener("BusLineCompleted", BusLineCompleted);
 		base.OnInitialize();
 	}
 
@@ -34,7 +35,7 @@ public class SimulatorActivity : Activity
 	{
 		base.OnDeInitialize();
 
-		// This listener is never added in the code shown, so removing it does nothing.
+		// Removes the listener that OnInitialize adds.
 		Notifications.RemoveListener("BusLineCompleted", BusLineCompleted);
 		Notifications<string>.RemoveListener("OnActivityInitializated", OnActivityInitializated);
 	}
