@@ -209,7 +209,7 @@ public class MissionControl : MonoBehaviour
 					
 					for (;countReady < maxMissionPointsActives && candidates.Count > 1; countReady++)
 					{
-						MissionPoint point = candidates[RandomHelper.Int(candidates.Count-1)];
+						MissionPoint point = candidates[RandomHelper.Int(candidates.Count)];
 					
 						List<int> weights = new List<int>(3);
 						weights.Add(missionGotoWeight);
@@ -252,7 +252,7 @@ public class MissionControl : MonoBehaviour
 		
 		if (points.Count > 0)
 		{
-			return points[RandomHelper.Int(points.Count-1)];
+			return points[RandomHelper.Int(points.Count)];
 		}
 		
 		return null;
