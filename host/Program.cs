@@ -11,19 +11,16 @@ using UnityEngine;
 // The host: boots the Menu level and plays the game by typed commands, one a line.
 public class HostSession
 {
-	public const int FramesPerCommand = 3;
+	const int FramesPerCommand = 3;
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
 	readonly StringBuilder output = new StringBuilder();
 
-	public HostSession(string settingsFolder = null)
+	public HostSession(string settingsFolder)
 	{
 		Engine.Reset();
-		if (settingsFolder != null)
-		{
-			Directory.CreateDirectory(settingsFolder);
-			PlayerPrefs.Folder = settingsFolder;
-		}
+		Directory.CreateDirectory(settingsFolder);
+		PlayerPrefs.Folder = settingsFolder;
 		Levels.Register();
 		Engine.Start(0);
 		Frames(FramesPerCommand);
@@ -79,8 +76,7 @@ public class HostSession
 		{
 			Print(Usage);
 		}
-		IEnumerable<string> log = Debug.Lines.Count >= logged ? Debug.Lines.Skip(logged) : Debug.Lines;
-		return string.Join("\n", log.Concat(output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries)));
+		return string.Join("\n", Debug.Lines.Skip(logged).Concat(output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries)));
 	}
 
 	// Whether the command's own lines also go to standard output (the game's log always does).
@@ -210,11 +206,8 @@ public class HostSession
 		}
 		to.y = taxi.transform.position.y;
 		taxi.transform.position = to;
-		if (taxi.rigidbody != null)
-		{
-			taxi.rigidbody.velocity = Vector3.zero;
-			taxi.rigidbody.angularVelocity = Vector3.zero;
-		}
+		taxi.rigidbody.velocity = Vector3.zero;
+		taxi.rigidbody.angularVelocity = Vector3.zero;
 	}
 
 	void Hit(string name, float speed)
@@ -226,10 +219,11 @@ public class HostSession
 			Print(taxi == null ? "no taxi" : "no object " + name);
 			return;
 		}
-		// A car is hit on its body: the collider in its children.
-		if (target.collider == null && target.GetComponentInChildren<Collider>() != null)
+		// A car is hit on its body: the collider in its children (or on the object itself).
+		Collider body = target.GetComponentInChildren<Collider>();
+		if (body != null)
 		{
-			target = target.GetComponentInChildren<Collider>().gameObject;
+			target = body.gameObject;
 		}
 		Vector3 direction = target.transform.position - taxi.transform.position;
 		direction.y = 0f;

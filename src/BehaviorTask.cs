@@ -16,6 +16,19 @@ public class BehaviorTask
 		return parent != null ? RunResult.Success : RunResult.Failure;
 	}
 
+	// Runs the children in order on this task's parent until one gives result, which is then the
+	// answer; if none does, the other result is.
+	protected RunResult RunChildren(Blackboard blackboard, RunResult result)
+	{
+		foreach (BehaviorTask child in children)
+		{
+			child.parent = parent;
+			if (child.Run(blackboard) == result)
+				return result;
+		}
+		return result == RunResult.Success ? RunResult.Failure : RunResult.Success;
+	}
+
 	// The object the tree acts toward, set by Detect.
 	protected GameObject Target(Blackboard blackboard)
 	{

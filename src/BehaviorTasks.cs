@@ -7,13 +7,7 @@ public class Selector : BehaviorTask
 {
 	public override RunResult Run(Blackboard blackboard)
 	{
-		foreach (BehaviorTask child in children)
-		{
-			child.parent = parent;
-			if (child.Run(blackboard) == RunResult.Success)
-				return RunResult.Success;
-		}
-		return RunResult.Failure;
+		return RunChildren(blackboard, RunResult.Success);
 	}
 }
 
@@ -22,13 +16,7 @@ public class Sequence : BehaviorTask
 {
 	public override RunResult Run(Blackboard blackboard)
 	{
-		foreach (BehaviorTask child in children)
-		{
-			child.parent = parent;
-			if (child.Run(blackboard) == RunResult.Failure)
-				return RunResult.Failure;
-		}
-		return RunResult.Success;
+		return RunChildren(blackboard, RunResult.Failure);
 	}
 }
 

@@ -31,8 +31,7 @@ public class Blackboard
 			return (T)value;
 		string text = value as string;
 		double number;
-		if (text != null && (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out number)
-			|| double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number)))
+		if (text != null && double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out number))
 			value = number;
 		return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 	}

@@ -209,17 +209,11 @@ public class PedestrianPath : MonoBehaviour
 
 	public void AddPassenger(GameObject gob, PedestrianPoint initPoint)
 	{
-		PedestrianScript script = gob.GetComponent<PedestrianScript>();
-		if(script == null)
-		{
-			GameObject.Destroy(gob);
-			return;
-		}
 		// The passenger walks to the nearest point, coming as if from one of its neighbors.
-		PedestrianPoint fromPoint = pedestrianPathService.GetTargetPoint(this.pathNumber, initPoint);
+		PedestrianScript script = gob.GetComponent<PedestrianScript>();
 		Vector3 position = gob.transform.position;
 		script.enabled = true;
-		script.Init(this.pathNumber, this.metersToWalk, this.secondsToSleep, position, (initPoint.transform.position - position).normalized, fromPoint, initPoint);
+		script.Init(this.pathNumber, this.metersToWalk, this.secondsToSleep, position, (initPoint.transform.position - position).normalized, pedestrianPathService.GetTargetPoint(this.pathNumber, initPoint), initPoint);
 		passengers.Add(script);
 	}
 

@@ -43,11 +43,6 @@ public class PedestrianScript : MonoBehaviour
 
 	void Update()
 	{
-		// Not initialized: a passenger waiting at a mission point.
-		if (destination == null)
-		{
-			return;
-		}
 		if (sleepLeft > 0f)
 		{
 			sleepLeft -= Time.deltaTime;
@@ -107,7 +102,7 @@ public class PedestrianScript : MonoBehaviour
 
 	private void Play(string clip)
 	{
-		if (animation != null && animation[clip] != null)
+		if (animation[clip] != null)
 		{
 			animation.Play(clip);
 		}

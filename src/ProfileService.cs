@@ -16,26 +16,24 @@ public class ProfileService : GameService
 		base.Initialize(parameters);
 	}
 
+	// Progress is saved as it changes.
 	public int Tier
 	{
 		get { return tier; }
-		set
-		{
-			tier = value;
-			PlayerPrefs.SetInt("tier", value);
-			PlayerPrefs.Save();
-		}
+		set { tier = Save("tier", value); }
 	}
 
 	public int Money
 	{
 		get { return money; }
-		set
-		{
-			money = value;
-			PlayerPrefs.SetInt("money", value);
-			PlayerPrefs.Save();
-		}
+		set { money = Save("money", value); }
+	}
+
+	private static int Save(string key, int value)
+	{
+		PlayerPrefs.SetInt(key, value);
+		PlayerPrefs.Save();
+		return value;
 	}
 
 	/// <summary>
@@ -50,7 +48,7 @@ public class ProfileService : GameService
 			Game.Blackboard.SetVariable("music_volume", PlayerPrefs.GetFloat("music_volume"), true);
 		if (PlayerPrefs.HasKey("fx_volume"))
 			Game.Blackboard.SetVariable("fx_volume", PlayerPrefs.GetFloat("fx_volume"), true);
-		if (PlayerPrefs.HasKey("language") && Localization.instance != null)
+		if (PlayerPrefs.HasKey("language"))
 			Localization.instance.currentLanguage = PlayerPrefs.GetString("language");
 		if (PlayerPrefs.HasKey("quality"))
 		{
@@ -59,12 +57,10 @@ public class ProfileService : GameService
 		}
 	}
 
+	// Tier and money are already saved; this adds the settings.
 	public void SaveProfile()
 	{
-		PlayerPrefs.SetInt("tier", tier);
-		PlayerPrefs.SetInt("money", money);
-		if (Localization.instance != null)
-			PlayerPrefs.SetString("language", Localization.instance.currentLanguage);
+		PlayerPrefs.SetString("language", Localization.instance.currentLanguage);
 		SaveAudioVolume();
 		SaveQuality();
 	}

@@ -16,7 +16,7 @@ public class TrafficService : MonoBehaviour
 	// The player counts as on a segment only within this distance of it.
 	public float playerDistance = 6f;
 
-	private RoadSegment[] segments = new RoadSegment[0];
+	private RoadSegment[] segments;
 	private List<VehicleCar> cars = new List<VehicleCar>();
 	private VehiclePlayer player;
 	private bool running;
@@ -52,11 +52,8 @@ public class TrafficService : MonoBehaviour
 		running = false;
 		foreach (VehicleCar car in cars)
 		{
-			if (car != null)
-			{
-				car.Physics.acceleration = 0f;
-				car.Physics.velocity = 0f;
-			}
+			car.Physics.acceleration = 0f;
+			car.Physics.velocity = 0f;
 		}
 	}
 
@@ -68,7 +65,7 @@ public class TrafficService : MonoBehaviour
 		}
 		player = null;
 		cars.Clear();
-		segments = new RoadSegment[0];
+		segments = null;
 	}
 
 	void Update()
@@ -81,7 +78,7 @@ public class TrafficService : MonoBehaviour
 		UpdatePlayer();
 		foreach (VehicleCar car in cars)
 		{
-			if (car == null || car.State.currentRoadSegment == null)
+			if (car.State.currentRoadSegment == null)
 			{
 				continue;
 			}
@@ -114,7 +111,7 @@ public class TrafficService : MonoBehaviour
 		float gap = float.MaxValue;
 		foreach (VehicleCar other in cars)
 		{
-			if (other != null && other != car && other.State.currentRoadSegment == segment && other.State.SegmentPosition > position)
+			if (other != car && other.State.currentRoadSegment == segment && other.State.SegmentPosition > position)
 			{
 				gap = Mathf.Min(gap, other.State.SegmentPosition - position);
 			}

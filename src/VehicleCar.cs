@@ -22,7 +22,7 @@ public class VehicleCar : MonoBehaviour
 		public float SegmentPosition;
 	}
 
-	public float Length = 4f;
+	public float Length;
 	public VehiclePhysics Physics = new VehiclePhysics();
 	public VehicleState State = new VehicleState();
 
@@ -34,11 +34,7 @@ public class VehicleCar : MonoBehaviour
 	public virtual void Setup()
 	{
 		// Like the player car, the length is the z scale of the first child collider.
-		Collider body = GetComponentInChildren<Collider>();
-		if (body != null)
-		{
-			Length = body.transform.localScale.z;
-		}
+		Length = GetComponentInChildren<Collider>().transform.localScale.z;
 	}
 
 	protected virtual void Update()
@@ -51,18 +47,14 @@ public class VehicleCar : MonoBehaviour
 		float dt = Time.deltaTime;
 		Physics.velocity = Mathf.Max(0f, Physics.velocity + Physics.acceleration * dt);
 		State.SegmentPosition += Physics.velocity * dt;
-		float length = segment.Length;
-		if (State.SegmentPosition > length)
+		if (State.SegmentPosition > segment.Length)
 		{
-			State.SegmentPosition -= length;
+			State.SegmentPosition -= segment.Length;
 			segment = State.currentRoadSegment = segment.Next();
 			State.SegmentPosition = Mathf.Min(State.SegmentPosition, segment.Length);
 		}
 		transform.position = segment.GetPoint(State.SegmentPosition);
-		if (segment.Length > 0f)
-		{
-			transform.rotation = Quaternion.LookRotation(segment.Direction);
-		}
+		transform.rotation = Quaternion.LookRotation(segment.Direction);
 	}
 
 	public void OnCollision(Collision collision)

@@ -46,7 +46,6 @@ namespace UnityEngine
         public byte[] EncodeToPNG()
         {
             bool alpha = format != TextureFormat.RGB24;
-            int bpp = alpha ? 4 : 3;
             var raw = new MemoryStream();
             using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
                 for (int y = height - 1; y >= 0; y--)
@@ -99,11 +98,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
 
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name;
-            foreach (var kv in source.props) props[kv.Key] = kv.Value;
-        }
         // Shader source text: the shader takes the name given after `Shader "`.
         public Material(string shaderSource)
         {

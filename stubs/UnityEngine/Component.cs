@@ -17,11 +17,9 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
-        public Renderer renderer => go.renderer;
         public Rigidbody rigidbody => go.rigidbody;
         public Collider collider => go.collider;
         public Animation animation => go.animation;
@@ -66,10 +64,9 @@ namespace UnityEngine
         internal bool Call(string message, object arg) => Engine.Call(this, message, arg);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, Engine.NoArg);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var routine = Engine.CallResult(this, methodName, value) as IEnumerator;
+            var routine = Engine.CallResult(this, methodName) as IEnumerator;
             if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Engine.StartCoroutine(this, routine, methodName);
         }
@@ -176,6 +173,15 @@ namespace UnityEngine
         {
             Vector3 w = lp + lr * Vector3.Scale(ls, point);
             return p == null ? w : p.TransformPoint(w);
+        }
+
+        // The world-space box around a box given in this transform's space.
+        internal Bounds WorldBounds(Bounds local)
+        {
+            var b = new Bounds(TransformPoint(local.center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                b.Encapsulate(TransformPoint(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+            return b;
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)

@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static AsyncOperation loading;
         static readonly List<(string name, Action build)> levels = new List<(string, Action)>();
         static int loadingIndex;
-        static bool loadingNow, quitSent;
+        static bool quitSent;
         static double fixedAccum;
 
         internal class Timer { public MonoBehaviour owner; public string method; public double due; }
@@ -42,7 +42,7 @@ namespace UnityEngine
             Physics.Reset();
             Resources.ClearCache();
             loading = null;
-            building = inFixed = loadingNow = quitSent = false;
+            building = inFixed = quitSent = false;
             fixedAccum = 0;
             FrameTime = 0.02f;
             Time.Reset();
@@ -67,8 +67,6 @@ namespace UnityEngine
             return go;
         }
 
-        internal static int LevelIndex(string name) => levels.FindIndex(l => l.name == name);
-
         // Builds the first level; it gets no OnLevelWasLoaded.
         public static void Start(int level = 0)
         {
@@ -86,15 +84,15 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToList()) go.Awaken(false);
         }
 
-        internal static AsyncOperation RequestLoad(int index, bool now)
+        internal static AsyncOperation RequestLoad(string name)
         {
-            if (index < 0 || index >= levels.Count)
+            int index = levels.FindIndex(l => l.name == name);
+            if (index < 0)
             {
-                Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
             loadingIndex = index;
-            loadingNow = now;
             return loading = new AsyncOperation();
         }
 
@@ -106,7 +104,6 @@ namespace UnityEngine
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.kept).ToList()) go.DestroyNow();
             Application.loadedLevel = loadingIndex;
             Application.loadedLevelName = levels[loadingIndex].name;
-            Time.levelStart = Time.now;
             op.progress = 1;
             op.isDone = true;
             Build(loadingIndex);
@@ -123,7 +120,7 @@ namespace UnityEngine
             if (loading != null)
             {
                 loading.progress = Math.Min(1f, loading.progress + 0.25f);
-                if (loadingNow || loading.progress >= 1) SwitchLevel();
+                if (loading.progress >= 1) SwitchLevel();
             }
             float dt = FrameTime * Time.timeScale;
             Time.frameDelta = dt;
@@ -223,7 +220,7 @@ namespace UnityEngine
 
         internal static bool Call(MonoBehaviour b, string name, object arg) => Call(b, name, arg, out _);
 
-        internal static object CallResult(MonoBehaviour b, string name, object arg) { Call(b, name, arg, out object r); return r; }
+        internal static object CallResult(MonoBehaviour b, string name) { Call(b, name, NoArg, out object r); return r; }
 
         // A method taking the argument if there is one, else one without parameters. Exceptions are logged, as Unity does.
         static bool Call(MonoBehaviour b, string name, object arg, out object result)
@@ -334,7 +331,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double now, real, levelStart;
+        internal static double now, real;
         internal static float frameDelta;
         internal static int frameCount;
 
@@ -347,7 +344,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            now = real = levelStart = 0;
+            now = real = 0;
             frameDelta = 0;
             frameCount = 0;
             fixedDeltaTime = 0.02f;
@@ -369,10 +366,7 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static bool isLoadingLevel => Engine.loading != null;
 
-        public static void LoadLevel(int index) => Engine.RequestLoad(index, true);
-        public static void LoadLevel(string name) => Engine.RequestLoad(Engine.LevelIndex(name), true);
         // progress rises by a quarter each frame; the level changes at the start of the frame it reaches 1.
-        public static AsyncOperation LoadLevelAsync(int index) => Engine.RequestLoad(index, false);
-        public static AsyncOperation LoadLevelAsync(string name) => Engine.RequestLoad(Engine.LevelIndex(name), false);
+        public static AsyncOperation LoadLevelAsync(string name) => Engine.RequestLoad(name);
     }
 }

@@ -72,7 +72,7 @@ namespace UnityEngine
 
     public static class GL
     {
-        public const int LINES = 1, TRIANGLES = 4, QUADS = 7;
+        public const int LINES = 1;
         static int mode = -1, vertices;
 
         public static void Begin(int m) { mode = m; vertices = 0; }
@@ -80,8 +80,7 @@ namespace UnityEngine
         public static void Vertex(Vector3 v) => vertices++;
         public static void End()
         {
-            string name = mode == LINES ? "LINES" : mode == TRIANGLES ? "TRIANGLES" : mode == QUADS ? "QUADS" : mode.ToString();
-            GUI.Recorded.Add("GL " + name + " " + vertices + " vertices");
+            GUI.Recorded.Add("GL " + (mode == LINES ? "LINES" : mode.ToString()) + " " + vertices + " vertices");
             mode = -1;
         }
     }

@@ -87,7 +87,6 @@ namespace UnityEngine
         static Dictionary<string, int> layers;
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         // The project's layer settings: "Default" plus the "<name> <index>" lines of Layers.txt beside the program.
         static Dictionary<string, int> Layers()
@@ -109,7 +108,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class Screen
@@ -118,10 +117,9 @@ namespace UnityEngine
         public static int height { get; private set; } = 768;
         public static bool showCursor { get; set; } = true;
         public static bool lockCursor { get; set; }
-        public static Resolution currentResolution { get; private set; } = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        // The desktop's resolution.
+        public static Resolution currentResolution { get; } = new Resolution { width = 1920, height = 1080 };
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
-        // Host side (not Unity API): the desktop resolution the game reads as currentResolution.
-        public static void SetDesktop(int w, int h) => currentResolution = new Resolution { width = w, height = h, refreshRate = 60 };
     }
 
     public static class QualitySettings

@@ -64,31 +64,19 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
         internal float WorldRadius
         {
             get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
         }
-        public override Bounds bounds => new Bounds(WorldCenter, Vector3.one * (2 * WorldRadius));
+        public override Bounds bounds => new Bounds(transform.position, Vector3.one * (2 * WorldRadius));
     }
 
+    // A unit box turned with the object.
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
-                return b;
-            }
-        }
+        public override Bounds bounds => transform.WorldBounds(new Bounds(Vector3.zero, Vector3.one));
     }
 
     public class MeshCollider : Collider { }
@@ -124,8 +112,9 @@ namespace UnityEngine
 
         internal static void Reset() => touching.Clear();
 
-        static IEnumerable<Collider> Colliders() =>
-            Engine.objects.Where(g => g.Live).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+        static List<T> Live<T>() where T : Component =>
+            Engine.objects.Where(g => g.Live).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList();
+        static List<Collider> Colliders() => Live<Collider>().FindAll(c => c.enabled);
 
         static float SqrDistance(Bounds b, Vector3 p) => (p - Vector3.Max(b.min, Vector3.Min(b.max, p))).sqrMagnitude;
 
@@ -134,16 +123,15 @@ namespace UnityEngine
             Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && SqrDistance(c.bounds, position) <= radius * radius).ToArray();
 
         static bool Overlap(Collider trigger, Collider other) => trigger is SphereCollider s
-            ? SqrDistance(other.bounds, s.WorldCenter) <= s.WorldRadius * s.WorldRadius
+            ? SqrDistance(other.bounds, s.transform.position) <= s.WorldRadius * s.WorldRadius
             : trigger.bounds.Intersects(other.bounds);
 
         // One fixed step: rigidbodies move, then trigger messages (Enter on the first step, Stay on every step,
         // Exit) go to both sides.
         internal static void Step(float dt)
         {
-            foreach (Rigidbody r in Engine.objects.Where(g => g.Live).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
-                if (!r.destroyed) r.Step(dt);
-            List<Collider> all = Colliders().ToList();
+            foreach (Rigidbody r in Live<Rigidbody>()) r.Step(dt);
+            List<Collider> all = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider t in all.Where(c => c.isTrigger))
                 foreach (Collider o in all)

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -77,11 +76,7 @@ namespace UnityEngine
         {
             Camera previous = current;
             current = this;
-            try
-            {
-                foreach (MonoBehaviour mb in gameObject.Behaviours())
-                    mb.GetType().GetMethod("OnPostRender", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(mb, null);
-            }
+            try { foreach (MonoBehaviour mb in gameObject.Behaviours()) mb.Call("OnPostRender"); }
             finally { current = previous; }
         }
     }
@@ -100,12 +95,7 @@ namespace UnityEngine
                 MeshFilter mf = GetComponent<MeshFilter>();
                 Mesh mesh = mf != null ? mf.mesh : null;
                 if (mesh == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds local = mesh.bounds;
-                var b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? local.min.x : local.max.x,
-                        (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
-                return b;
+                return transform.WorldBounds(mesh.bounds);
             }
         }
     }

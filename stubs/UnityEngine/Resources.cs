@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Resources.Load from the files under Resources.Root.
 //
 // Files by extension: .json a view (prefab: a GameObject asset, no life cycle until instantiated), .txt a
-// TextAsset, .png a blank Texture2D of the file's size, .ttf/.fontsettings/.font a Font, .wav/.ogg/.mp3 an
-// AudioClip; the asset is named after the file. Each file is loaded once and then shared.
+// TextAsset, .png a blank Texture2D of the file's size, .ttf a Font, .wav an AudioClip of the file's length;
+// the asset is named after the file. Each file is loaded once and then shared.
 //
 // View format, one node per GameObject:
 //   {"name": "Form", "tag": "Player", "layer": 8 or "NGUI", "active": false, "position": [x, y, z] (local),
@@ -27,21 +27,17 @@ namespace UnityEngine
     {
         public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        static readonly string[] extensions = { ".json", ".txt", ".png", ".ttf", ".fontsettings", ".font", ".wav", ".ogg", ".mp3" };
+        static readonly string[] extensions = { ".json", ".txt", ".png", ".ttf", ".wav" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         internal static void ClearCache() => cache.Clear();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
-        public static Object Load(string path, Type type)
+        public static Object Load(string path)
         {
             foreach (string ext in extensions)
             {
                 string file = Path.GetFullPath(Path.Combine(Root, path + ext));
-                if (!File.Exists(file)) continue;
-                if (!cache.TryGetValue(file, out Object asset)) cache[file] = asset = LoadFile(file, ext);
-                if (type.IsInstanceOfType(asset)) return asset;
+                if (File.Exists(file)) return cache.TryGetValue(file, out Object asset) ? asset : cache[file] = LoadFile(file, ext);
             }
             return null;
         }
@@ -59,7 +55,7 @@ namespace UnityEngine
                     using (FileStream s = File.OpenRead(file)) s.ReadExactly(h, 0, Math.Min(24, (int)s.Length));
                     asset = new Texture2D(BigEndian(h, 16), BigEndian(h, 20));
                     break;
-                case ".wav": case ".ogg": case ".mp3": asset = new AudioClip(); break;
+                case ".wav": asset = new AudioClip { length = WavSeconds(File.ReadAllBytes(file)) }; break;
                 default: asset = new Font(); break;
             }
             asset.name = name;
@@ -67,6 +63,19 @@ namespace UnityEngine
         }
 
         static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+
+        // The RIFF chunks: bytes per second from "fmt ", then the size of "data".
+        static float WavSeconds(byte[] w)
+        {
+            int rate = 0;
+            for (int i = 12; i + 8 <= w.Length; i += 8 + BitConverter.ToInt32(w, i + 4))
+            {
+                string id = System.Text.Encoding.ASCII.GetString(w, i, 4);
+                if (id == "fmt ") rate = BitConverter.ToInt32(w, i + 16);
+                else if (id == "data") return rate > 0 ? (float)BitConverter.ToInt32(w, i + 4) / rate : 0;
+            }
+            return 0;
+        }
 
         sealed class ViewLoader
         {

@@ -56,11 +56,10 @@ public class UIEventListener : MonoBehaviour
 {
 }
 
+// The cursor's look; nothing is drawn.
 public class UICursor : MonoBehaviour
 {
-	public bool isHand { get; private set; }
+	public void SetHandCursor() { }
 
-	public void SetHandCursor() { isHand = true; }
-
-	public void SetDefaultCursor() { isHand = false; }
+	public void SetDefaultCursor() { }
 }

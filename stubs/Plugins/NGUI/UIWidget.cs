@@ -5,10 +5,9 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
-	public bool changed { get; private set; }
 
-	// Asks for the widget to be rebuilt (drawn again) with its new values.
-	public void MarkAsChanged() { changed = true; }
+	// Asks for the widget to be drawn again with its new values; nothing is drawn here.
+	public void MarkAsChanged() { }
 
 	// Snaps position and size to whole pixels.
 	public void MakePixelPerfect()
