@@ -467,6 +467,14 @@ public class HostJobTests : HostTestBase
 		Run("wait 1");
 		Assert.Equal(walkers, Walkers());
 		Assert.Equal(0, service.poolPedestrians.pool.Sum(list => list.Count));
+
+		// A passenger who left the taxi is taken on by the nearest path and walks on from there.
+		GameObject passenger = (GameObject)UnityEngine.Object.Instantiate(Control.humansPrefab[0], new Vector3(25f, 0f, 20f), Quaternion.identity);
+		passenger.GetComponent<PedestrianScript>().enabled = false;
+		Notifications<GameObject>.Invoke("OnPassengerQuitted", passenger);
+		Run("wait 2");
+		Assert.True(passenger.GetComponent<PedestrianScript>().enabled);
+		Assert.True(Vector3.Distance(new Vector3(25f, 0f, 20f), passenger.transform.position) > 1, "the passenger did not walk");
 	}
 
 	[Fact]
