@@ -154,6 +154,9 @@ public class HostJobTests : HostTestBase
 		Near(0.4f, Host.Taxi.GetComponent<SoundController>().fxVolume);
 	}
 
+	// The main menu as Forms() shows it.
+	static readonly string MainMenuForm = "form GUIMainMenuForm(Clone)\n  " + string.Join("\n  ", Menu);
+
 	// The open forms, without what the frame drew.
 	string Forms() => string.Join("\n", Show().Split('\n').Where(l => !l.StartsWith("gui ")));
 
@@ -178,7 +181,7 @@ public class HostJobTests : HostTestBase
 		Run("click Prev");
 		Assert.Equal(page1, Forms());
 		Run("click BackButton");
-		Assert.Equal("form GUIMainMenuForm(Clone)\n  " + string.Join("\n  ", Menu), Forms());
+		Assert.Equal(MainMenuForm, Forms());
 	}
 
 	[Fact]
@@ -188,7 +191,7 @@ public class HostJobTests : HostTestBase
 		Run("click CreditsButton");
 		Assert.Equal("form GUICreditsForm(Clone)\n  \"Credits\"\n  \"A taxi game. Thanks for playing!\"\n  [BackButton] \"Back\"", Forms());
 		Run("click BackButton");
-		Assert.Equal("form GUIMainMenuForm(Clone)\n  " + string.Join("\n  ", Menu), Forms());
+		Assert.Equal(MainMenuForm, Forms());
 	}
 
 	[Fact]
@@ -264,7 +267,7 @@ public class HostJobTests : HostTestBase
 		Run("click YesButton");
 		Run("wait 1");
 		Assert.Equal("Menu", Application.loadedLevelName);
-		Assert.Equal("form GUIMainMenuForm(Clone)\n  " + string.Join("\n  ", Menu), Forms());
+		Assert.Equal(MainMenuForm, Forms());
 		Assert.Null(Host.Taxi);
 		Assert.Equal(1f, Time.timeScale);
 	}
