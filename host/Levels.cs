@@ -131,7 +131,13 @@ public static class Levels
 			walk.pathPoints.Add(p);
 		}
 
-		Box("Hydrant", new Vector3(6f, 0.5f, 20f), new Vector3(0.5f, 1f, 0.5f)).AddComponent<Breakable>();
+		// Kinematic until it breaks; its drag lets it settle within a few seconds of a hit.
+		GameObject hydrant = Box("Hydrant", new Vector3(6f, 0.5f, 20f), new Vector3(0.5f, 1f, 0.5f));
+		Rigidbody body = hydrant.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.drag = 4f;
+		body.angularDrag = 4f;
+		hydrant.AddComponent<Breakable>();
 	}
 
 	// A taxi prefab (an asset: no life cycle); MissionControl instantiates the one of the tier.

@@ -370,16 +370,17 @@ public class HostJobTests : HostTestBase
 		Assert.True(body.velocity.magnitude > 1);
 		Assert.Contains("Hydrant at", Run("city").Split('\n').Single(l => l.EndsWith(" broken")));
 
-		// 30 x 0.5 = 15 crash points, 10 or more: 3 x (1 - 0.5) = 1.5 instead of 4.5; stars 1.5 x 5 / 3.75.
-		Assert.Equal(1, Finish(mission, 30));
-		EndWindow("Not bad, but you can drive better.", 2);
-
-		// Once it lies still, the broken hydrant goes after its live time of 5 s.
-		body.velocity = body.angularVelocity = Vector3.zero;
+		// Its drag brings it to rest within a few seconds; then it goes after its live time of 5 s.
+		for (int i = 0; i < 300 && !body.IsSleeping(); i++) Host.Frames(1);
+		Assert.True(body.IsSleeping());
 		Run("wait 4.9");
 		Assert.True(hydrant != null);
 		Run("wait 0.2");
 		Assert.True(hydrant == null);
+
+		// 30 x 0.5 = 15 crash points, 10 or more: 3 x (1 - 0.5) = 1.5 instead of 4.5; stars 1.5 x 5 / 3.75.
+		Assert.Equal(1, Finish(mission, 30));
+		EndWindow("Not bad, but you can drive better.", 2);
 	}
 
 	// Each icon's place on the minimap from the map's centre, in the camera's right/up plane (the map and its frame come first).

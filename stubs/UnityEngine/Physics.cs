@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): plain physics: rigidbodies move by their velocity (no gravity, no
-// contact solver), colliders with bounds, OverlapSphere, trigger messages, and collisions the host delivers.
+// Stand-in for the Unity engine (UnityEngine): plain physics: rigidbodies move by their velocity, slowed by their drag (no
+// gravity, no contact solver), colliders with bounds, OverlapSphere, trigger messages, and collisions the host delivers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +9,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f, maxAngularVelocity = 7f;
+        public float mass = 1f, maxAngularVelocity = 7f, drag, angularDrag = 0.05f;
         public bool isKinematic;
-        const float angularDrag = 0.05f;
 
         // A force acts for one fixed step: velocity changes by force / mass * fixedDeltaTime.
         public void AddForce(Vector3 force) => velocity += force * (Time.fixedDeltaTime / mass);
@@ -29,6 +28,7 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (isKinematic) return;
+            velocity *= Math.Max(0f, 1f - drag * dt);
             angularVelocity *= Math.Max(0f, 1f - angularDrag * dt);
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
             transform.position += velocity * dt;
