@@ -228,7 +228,7 @@ public class AnimationController : BaseBehaviour {
     // - set character state to jumping
     private void OnJump()
     {
-        // Blocks FixedUpdate from landing until a grounded step has set canLand again.
+        // Blocks FixedUpdate from landing until an airborne step has set canLand again.
         canLand = false;
         // Optional but, set jumping state
         this.state = CharacterState.Jumping;
@@ -278,23 +278,25 @@ public class AnimationController : BaseBehaviour {
     // On physics fixed update
     private void FixedUpdate()
     {
-        // Update animation state to landing, when locomotion says that it is in the air
+        // In the air after a jump, the character is ready to land
         if (!locomotion.IsGrounded())
-        {
-            // when falling...
-            if (this.state == CharacterState.Falling || (this.state == CharacterState.Jumping && this.canLand))
-            {
-                // when falling prepare landing for few frames
-                OnLand();
-            }
-        }
-        else // When grounded
         {
             // was jumping?
             if (this.state == CharacterState.Jumping)
             {
                 // ready to land after a jump instead of stopping
                 canLand = true;
+            }
+        }
+        else // When grounded
+        {
+            // Update animation state to landing, when back on the ground after a fall or a jump;
+            // a jump that has not left the ground yet keeps its state
+            if (this.state == CharacterState.Falling || this.state == CharacterState.Jumping)
+            {
+                // when falling prepare landing for few frames
+                if (this.state == CharacterState.Falling || this.canLand)
+                    OnLand();
             }
             // if stopped in the ground
             else if (!attacking)
@@ -343,16 +345,14 @@ public class AnimationController : BaseBehaviour {
 
                 if (this.idleAnimations.Count > 0)
                 {
-                    // This sets the wrap mode on this object's Animation component, which may
-                    // differ from target.
-                    animation.wrapMode = WrapMode.Loop;
+                    target.wrapMode = WrapMode.Loop;
                     target.Blend(this.idleAnimations[0].name);
                 }
                 break;
 
             case CharacterState.Moving:
 
-                animation.wrapMode = WrapMode.Loop;
+                target.wrapMode = WrapMode.Loop;
 
                 // syncronize the movement velocity with the animation a little bit
                 // .. by the way, the increasing of acceleration is shared between the animation controller and the locomotion controller using this parameters
@@ -420,7 +420,6 @@ public class AnimationController : BaseBehaviour {
                 break;
 
             case CharacterState.Attacking:
-                // Uses the target's Animation component, unlike the idle and moving branches.
                 target.animation.wrapMode = WrapMode.Once;
                 target.Blend(stringAttackingState);
                 // Counts down the time set by StartAttack; at zero the attack flag clears and

@@ -81,9 +81,9 @@ public class Breakable : MonoBehaviour {
                     rigidBody.isKinematic = false;
                     rigidBody.mass = mass;
 
-                    // Half the collision impulse is applied 0.5 below the first contact, so the
-                    // object tips as well as moves.
-                    rigidBody.AddForceAtPosition(collision.impactForceSum * 0.5f, collision.contacts[0].point - (Vector3.up * 0.5f));
+                    // Half the collision impulse (this object's mass at the relative velocity) is
+                    // applied 0.5 below the first contact, so the object tips as well as moves.
+                    rigidBody.AddForceAtPosition(-collision.relativeVelocity * mass * 0.5f, collision.contacts[0].point - (Vector3.up * 0.5f), ForceMode.Impulse);
 
                     isBreak = true;
 

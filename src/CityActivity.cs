@@ -23,7 +23,7 @@ public class CityActivity : Activity
             trafficService.StopSimulation();
             trafficService.DeInitialize();
 
-            GameObject originalTrafficService = GameObject.Find("TrafficService");
+            GameObject originalTrafficService = trafficService.gameObject;
             DestroyImmediate(originalTrafficService);
         }
         // The cursor is made visible again on leaving the city.

@@ -134,8 +134,8 @@ public sealed class DrawLinesFast
         // must re-issue it every frame.
         if (debugLines.Count>0)
         {
-            GL.Begin( GL.LINES );
 	        lineMaterial.SetPass( 0 );
+            GL.Begin( GL.LINES );
             foreach (var l in debugLines)
             {
                 GL.Color( l.color );

@@ -177,6 +177,11 @@ public class InputService : GameService {
 
 				foreach(TouchEx touch in touches) {
 					touch.Update(Input.mousePosition.x, Input.mousePosition.y);
+
+					// Invoke events and notifications
+					if(OnTouchMove != null)
+						OnTouchMove(touch);
+
 					Notifications<TouchEx>.Invoke("OnTouchMove", touch);
 				}
 
@@ -241,10 +246,10 @@ public class InputService : GameService {
 
 	// Virtual keys
 	public KeyState GetVirtualKeyState(string key) {
-		if(Input.GetButton(key))
-			return KeyState.Press;
-		else if(Input.GetButtonDown(key))
+		if(Input.GetButtonDown(key))
 			return KeyState.Down;
+		else if(Input.GetButton(key))
+			return KeyState.Press;
 		else if(Input.GetButtonUp(key))
 			return KeyState.Up;
 
@@ -273,10 +278,10 @@ public class InputService : GameService {
 
 	// Keyboard
 	public KeyState GetKeyState(KeyCode key) {
-		if(Input.GetKey(key))
-			return KeyState.Press;
-		else if(Input.GetKeyDown(key))
+		if(Input.GetKeyDown(key))
 			return KeyState.Down;
+		else if(Input.GetKey(key))
+			return KeyState.Press;
 		else if(Input.GetKeyUp(key))
 			return KeyState.Up;
 
@@ -292,10 +297,10 @@ public class InputService : GameService {
 	}
 
 	public KeyState GetMouseButtonState(MouseButtons mouseButton) {
-		if(Input.GetMouseButton((int)mouseButton))
-			return KeyState.Press;
-		else if(Input.GetMouseButtonDown((int)mouseButton))
+		if(Input.GetMouseButtonDown((int)mouseButton))
 			return KeyState.Down;
+		else if(Input.GetMouseButton((int)mouseButton))
+			return KeyState.Press;
 		else if(Input.GetMouseButtonUp((int)mouseButton))
 			return KeyState.Up;
 

@@ -195,8 +195,7 @@ public class InterfaceActivity : GUIActivity
         // Si pulsamos la tecla Escape, se detiene el tiempo de juego y se nos redirige de nuevo al menú de Pausa
         if (Input.GetButtonDown("Escape"))
         {
-            // Escape runs before the any-key check below, so in the same frame a key press during
-            // a message window could also close it and set timeScale back to 1.
+            // Escape pauses only: an open message window stays until the game resumes.
             showGui = false;
             miniMap.enableMinimap = false;
             Screen.showCursor = true;
@@ -206,7 +205,7 @@ public class InterfaceActivity : GUIActivity
 
         // Por el contrario, si pulsamos cualquier tecla mientras se muestra alguna ventana de mensajes, se cierra y se nos redirige
         // de nuevo a la parte del juego correspondiente al HUD
-        if (Input.anyKeyDown)
+        else if (Input.anyKeyDown)
         {
             // Any key closes whichever message window is open and hands control back to the
             // player; with no window open, key presses do nothing here.
@@ -535,13 +534,14 @@ public class InterfaceActivity : GUIActivity
     // Función que se invoca cuando se reanuda el juego desde, por ejemplo, el menú pausa (cuando éste se muestra por haber pulsado Escape)
 	private void OnResumeGame()
 	{
-        // Unlike closing a message window with a key, this does not call ShowTaxi or reset
-        // timeScale; whoever sends this event is expected to do that.
+        // Unlike closing a message window with a key, this does not reset timeScale; whoever
+        // sends this event is expected to do that.
         showStartMission = showEndMission = showWelcome = showReward = false; // On Off message
         showGui = true; // On Off gui
         miniMap.enableMinimap = true; // On Off Minimap
         Screen.showCursor = false; // Now we have to control the taxy
         EnableTaxi(true);
+        ShowTaxi(true);
 	}
 
     // Función que se invoca cuando se ha empezado una misión

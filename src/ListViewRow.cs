@@ -70,12 +70,13 @@ public class ListViewRow : MouseControl {
 	}
 	
 	/// <summary>
-	/// A drag cancels the press and skips the next highlight, so scrolling the list does not select
-	/// a row; the base drag event is not sent.
+	/// A drag cancels the press (a toggle row keeps the state it had before) and skips the next
+	/// highlight, so scrolling the list does not select a row; the base drag event is not sent.
 	/// </summary>
 	protected override void OnDrag(Vector2 delta) {
 		
-		bPressed = false;
+		if(!bDrag)
+			bPressed = isToogle ? !bPressed : false;
 		
 		bDrag = true;
 	}

@@ -68,6 +68,9 @@ public class MainMenuActivity : GUIActivity
 
             // Opciones de Confirmación del formulario de confirmación de salida
 			case "YesButton":
+				// Only the press answers, as for the other buttons.
+				if(lastEventType != EventType.MouseDown)
+					break;
                 // Si se ha respondido afirmativamente y no se trata de salir de la aplicación
 				if(!bExit)
 				{
@@ -87,6 +90,8 @@ public class MainMenuActivity : GUIActivity
 
             // Opciones de Confirmación del formulario de confirmación de salida
 			case "NoButton":
+				if(lastEventType != EventType.MouseDown)
+					break;
                 // Si se ha respondido negativamente, invocamos la opción de quitar la pausa y cerramos este menú
 				Notifications.Invoke("OnShowMenuIngame");
 				Remove();

@@ -158,6 +158,9 @@ public class Minimap : BaseBehaviour
 		
 		if (boundingBox == null) {
 			CalculateBounds ();
+		} else {
+			mapCenter = boundingBox.transform.position;
+			mapSize = boundingBox.transform.localScale;
 		}
 		
 		// The map mesh gets new UVs every frame, while the frame mesh keeps the full 0..1 UVs.

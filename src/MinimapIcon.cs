@@ -103,6 +103,7 @@ public class MinimapIcon : BaseBehaviour
 	void OnDestroy ()
 	{
 		Destroy (IconMaterial);
+		Destroy (IconOutBoundsMaterial);
 
 		Notifications.RemoveListener ("MinimapInitialized", MinimapInitialized);
 	}

@@ -207,7 +207,7 @@ public class MissionControl : MonoBehaviour
 				if (candidates.Count > 0)
 				{
 					
-					for (;countReady < maxMissionPointsActives && candidates.Count > 1; countReady++)
+					for (;countReady < maxMissionPointsActives && candidates.Count > 0; countReady++)
 					{
 						MissionPoint point = candidates[RandomHelper.Int(candidates.Count)];
 					

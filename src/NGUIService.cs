@@ -97,8 +97,7 @@ public class NGUIService : GameService
 		float x = trasformTemp.localPosition.x;
 		float y = trasformTemp.localPosition.y;
 		// Only Bottom, Top, Left, Right and Center are handled; any other side leaves form null
-		// and the next line throws. CreateMainUI sets only the center, right and left anchors, so
-		// Top and Bottom need those anchors assigned first.
+		// and the next line throws.
 		switch (side) {
 		case UIAnchor.Side.Bottom:	
 			form = NGUITools.AddChild(bottomAnchorGameObject, prefabGO);		
@@ -433,6 +432,20 @@ public class NGUIService : GameService
 		anchorLeft.uiCamera = rootCamera;
 		leftAnchorGameObject = anchorLeft.gameObject;
         leftAnchorGameObject.name = "AnchorLeft";
+
+		UIAnchor anchorTop;
+		anchorTop = NGUITools.AddChild<UIAnchor>(mainPanel.gameObject);
+		anchorTop.side = UIAnchor.Side.Top;
+		anchorTop.uiCamera = rootCamera;
+		topAnchorGameObject = anchorTop.gameObject;
+		topAnchorGameObject.name = "AnchorTop";
+
+		UIAnchor anchorBottom;
+		anchorBottom = NGUITools.AddChild<UIAnchor>(mainPanel.gameObject);
+		anchorBottom.side = UIAnchor.Side.Bottom;
+		anchorBottom.uiCamera = rootCamera;
+		bottomAnchorGameObject = anchorBottom.gameObject;
+		bottomAnchorGameObject.name = "AnchorBottom";
 	}
 
 	#region Others methods

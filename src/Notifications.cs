@@ -93,15 +93,17 @@ public static class Notifications{
 	}
 	
 	public static void Invoke(ulong key) {
-		if (sortedEventTable.ContainsKey(key)) {
-			List<PriorityDelegate> list = sortedEventTable[key]; 
-			// A callback must not add or remove listeners for this key while it runs, because
-			// changing the list during foreach throws.
-			foreach(PriorityDelegate pd in list) {
-				// Entries of another delegate type are skipped silently.
-				Callback callback = pd.handler as Callback;
-				if (callback != null)
-					callback();
+		lock (sortedEventTable) {
+			if (sortedEventTable.ContainsKey(key)) {
+				List<PriorityDelegate> list = sortedEventTable[key]; 
+				// A callback must not add or remove listeners for this key while it runs, because
+				// changing the list during foreach throws.
+				foreach(PriorityDelegate pd in list) {
+					// Entries of another delegate type are skipped silently.
+					Callback callback = pd.handler as Callback;
+					if (callback != null)
+						callback();
+				}
 			}
 		}
 	}	
@@ -180,12 +182,14 @@ public static class Notifications<T> {
 	}
 
 	public static void Invoke(ulong key, T arg1) {
-		if (sortedEventTable.ContainsKey(key)) {
-			List<PriorityDelegate> list = sortedEventTable[key]; 
-			foreach(PriorityDelegate pd in list) {
-				Callback<T> callback = pd.handler as Callback<T>;
-				if (callback != null)
-					callback(arg1);
+		lock (sortedEventTable) {
+			if (sortedEventTable.ContainsKey(key)) {
+				List<PriorityDelegate> list = sortedEventTable[key]; 
+				foreach(PriorityDelegate pd in list) {
+					Callback<T> callback = pd.handler as Callback<T>;
+					if (callback != null)
+						callback(arg1);
+				}
 			}
 		}
 	}	
@@ -260,12 +264,14 @@ public static class Notifications<T,U> {
 	}
 	
 	public static void Invoke(ulong key, T arg1, U arg2) {
-		if (sortedEventTable.ContainsKey(key)) {
-			List<PriorityDelegate> list = sortedEventTable[key]; 
-			foreach(PriorityDelegate pd in list) {
-				Callback<T,U> callback = pd.handler as Callback<T,U>;
-				if (callback != null)
-					callback(arg1, arg2);
+		lock (sortedEventTable) {
+			if (sortedEventTable.ContainsKey(key)) {
+				List<PriorityDelegate> list = sortedEventTable[key]; 
+				foreach(PriorityDelegate pd in list) {
+					Callback<T,U> callback = pd.handler as Callback<T,U>;
+					if (callback != null)
+						callback(arg1, arg2);
+				}
 			}
 		}
 	}
@@ -340,12 +346,14 @@ public static class Notifications<T,U,V> {
 	}
 	
 	public static void Invoke(ulong key, T arg1, U arg2, V arg3) {
-		if (sortedEventTable.ContainsKey(key)) {
-			List<PriorityDelegate> list = sortedEventTable[key]; 
-			foreach(PriorityDelegate pd in list) {
-				Callback<T,U,V> callback = pd.handler as Callback<T,U,V>;
-				if (callback != null)
-					callback(arg1, arg2, arg3);
+		lock (sortedEventTable) {
+			if (sortedEventTable.ContainsKey(key)) {
+				List<PriorityDelegate> list = sortedEventTable[key]; 
+				foreach(PriorityDelegate pd in list) {
+					Callback<T,U,V> callback = pd.handler as Callback<T,U,V>;
+					if (callback != null)
+						callback(arg1, arg2, arg3);
+				}
 			}
 		}
 	}

@@ -8,8 +8,7 @@ public class OptionsActivity : GUIActivity
 	{
 		base.GUILocalEvent(parameters);
 
-		// The position update runs for any pressed control, not only the flags, whenever
-		// Localization.instance exists.
+		// Only a pressed flag changes the language and moves the marker to it.
 		if (lastEventType == EventType.MouseDown && Localization.instance != null) {
             // Según el evento recibido, se cambiará el idioma hacia uno u otro
 			switch(lastControlEventName)
@@ -42,6 +41,8 @@ public class OptionsActivity : GUIActivity
                     Localization.instance.currentLanguage = "Polish";
                     break;
 
+                default:
+                    return;
             }
 		((GUIOptionsFormScript)guiFormScript).SetLanguage(lastControlEventTransform.position);
 		}

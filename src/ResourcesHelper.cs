@@ -39,9 +39,9 @@ public static class ResourcesHelper {
 	/// <param name="file">File.</param>
 	public static string FindPathRecource(string file) {
 		string filename = Path.GetFileName(file);
-		// Searches only the top level of Application.dataPath. The prefix pattern can also match
+		// Searches Application.dataPath and its subfolders. The prefix pattern can also match
 		// longer names and .meta files, and files[0] is whichever comes first.
-		string[] files = Directory.GetFiles(Application.dataPath, filename + "*");
+		string[] files = Directory.GetFiles(Application.dataPath, filename + "*", SearchOption.AllDirectories);
 		string resource_file = string.Empty;
 		if (files.Length > 0) {
 			resource_file = files[0];

@@ -414,9 +414,8 @@ public class SimTaxi12 : Game
             AudioSource[] array2 = array;
             foreach (AudioSource audioSource in array2)
             {
-                // Each audio source needs a parent: a root-level source throws here. The player's
-                // sounds are set through SoundController instead.
-                if (!(audioSource == audioSourceGeneral) && !(((Component)audioSource.transform.parent).tag == "Player"))
+                // The player's sounds are set through SoundController instead.
+                if (!(audioSource == audioSourceGeneral) && !(audioSource.transform.parent != null && ((Component)audioSource.transform.parent).tag == "Player"))
                 {
                     audioSource.volume = variable;
                 }

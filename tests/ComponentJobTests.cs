@@ -14,9 +14,18 @@ public class ComponentJobTests : TestBase
 		using var started = new Heard<TouchEx>("OnTouchStart");
 		using var moved = new Heard<TouchEx>("OnTouchMove");
 		using var ended = new Heard<TouchEx>("OnTouchEnd");
+		int movedEvents = 0;
+		input.OnTouchMove += touchMoved => movedEvents++;
 
+		// A mouse button, a key and a virtual button read Down on the frame they go down, then Press, then Up.
+		(KeyState, KeyState, KeyState) States() =>
+			(input.GetMouseButtonState(MouseButtons.Left), input.GetKeyState(KeyCode.Space), input.GetVirtualKeyState("Fire1"));
 		Input.SetMouse(new Vector3(100, 200, 0), 0, true);
+		Input.SetKey(KeyCode.Space, true);
+		Input.SetButton("Fire1", true);
+		Assert.Equal((KeyState.Down, KeyState.Down, KeyState.Down), States());
 		Engine.Frame();
+		Assert.Equal((KeyState.Press, KeyState.Press, KeyState.Press), States());
 		TouchEx touch = Assert.Single(started.Values);
 		Assert.Equal(0, touch.ID);
 
@@ -27,8 +36,12 @@ public class ComponentJobTests : TestBase
 		// The start point, then one point for each frame the mouse moved (the first frame counts as a move).
 		Assert.Equal(3, touch.Path.Count);
 		Assert.Equal(2, moved.Values.Count);
+		Assert.Equal(2, movedEvents);
 
 		Input.SetMouse(new Vector3(110, 200, 0), 0, false);
+		Input.SetKey(KeyCode.Space, false);
+		Input.SetButton("Fire1", false);
+		Assert.Equal((KeyState.Up, KeyState.Up, KeyState.Up), States());
 		Engine.Frame();
 		Assert.Same(touch, Assert.Single(ended.Values));
 		Assert.Empty(input.Touches);
@@ -83,16 +96,27 @@ public class ComponentJobTests : TestBase
 		Assert.Equal(1f, anim["idle"].weight);
 		Assert.Equal(0f, anim["walking"].weight);
 
-		// A jump lands once off the ground; at speed the landing takes a fifth of the 1 s clip.
+		// A jump takes off, stays a jump in the air and lands back on the ground.
 		hero.SendMessage("OnJump");
 		Engine.Frame();
-		locomotion.Velocity = new Vector3(0, -1, 0);
+		Assert.Equal(CharacterState.Jumping, controller.state);
+		locomotion.Velocity = new Vector3(0, 1, 0);
+		Engine.Frame();
+		Assert.Equal(CharacterState.Jumping, controller.state);
+		locomotion.Velocity = Vector3.zero;
 		Engine.Frame();
 		Assert.Equal(CharacterState.Landing, controller.state);
-		Engine.Run(0.1f);
-		Assert.Equal(CharacterState.Landing, controller.state);
-		Engine.Run(0.12f);
+		Engine.Frame();
 		Assert.Equal(CharacterState.Stationary, controller.state);
+
+		// Clips on a model below the controller's object, given as its target.
+		GameObject rider = Obj("Rider");
+		Animation model = Obj("Model", rider.transform).AddComponent<Animation>();
+		model.AddClip(new AnimationClip { length = 1f }, "idle");
+		rider.AddComponent<LocomotionController>();
+		rider.AddComponent<AnimationController>().target = model;
+		Engine.Frame();
+		Assert.Equal(1f, model["idle"].weight);
 	}
 
 	// A level row as its prefab has it: sprites under Pictures, labels under Labels.
@@ -305,6 +329,8 @@ public class ComponentJobTests : TestBase
 		var layers = ResourcesHelper.FindResource<TextAsset>("Layers");
 		Assert.Contains("NGUI 8", layers.text);
 		Assert.Contains("'Layers' loaded", Debug.Lines);
+		// A file in a subfolder of Resources, by its name alone.
+		Assert.Equal("GUIAskForm", ResourcesHelper.FindResource<GameObject>("GUIAskForm").name);
 		Assert.Null(ResourcesHelper.FindResource<TextAsset>("NoSuchFile"));
 		Assert.Contains("[warn] 'NoSuchFile' not found!", Debug.Lines);
 	}

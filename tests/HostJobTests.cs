@@ -116,6 +116,11 @@ public class HostJobTests : HostTestBase
 		Assert.True(music.isPlaying);
 		Assert.Equal("menu taxi", music.clip.name);
 		Assert.Equal(0.5f, music.volume);
+
+		// Forms can go to the top and the bottom of the screen too, under the UI root.
+		NGUIService ui = Game.GetService<NGUIService>();
+		foreach (UIAnchor.Side side in new[] { UIAnchor.Side.Top, UIAnchor.Side.Bottom })
+			Assert.NotNull(ui.FindParentInHierarchy(ui.CreateForm("GUIAskForm", side, NGUIService.FormDepth.Level5).transform, "Main UI Root (2D)"));
 	}
 
 	[Fact]
@@ -125,7 +130,10 @@ public class HostJobTests : HostTestBase
 		Run("click OptionsButton");
 		Run("select PopupQuality Low");
 		Run("slider Music 0.3");
+		// The effects volume reaches every other sound, one at the top of the scene too.
+		AudioSource horn = new GameObject("Horn").AddComponent<AudioSource>();
 		Run("slider Sound 0.8");
+		Near(0.8f, horn.volume);
 		Run("click FlagSpain");
 		Assert.Contains("[Music] = 0.3 \"Música\"", Show());
 		Near(0.3f, Game.Instance.GetComponent<AudioSource>().volume);
@@ -238,18 +246,25 @@ public class HostJobTests : HostTestBase
 	[Fact]
 	public void Job07_pause_menu_continues_or_asks_before_going_to_the_main_menu()
 	{
-		City();
+		// Escape at the welcome window pauses the game; Continue closes the window and hands over the taxi.
+		Boot();
+		Run("click PlayButton");
+		Run("wait 1");
 		Run("key Escape");
 		string menu = Show();
 		Assert.Contains("[ResumeButton] \"Continue\"", menu);
 		Assert.Contains("[QuitButton] \"Main Menu\"", menu);
 		Assert.DoesNotContain("velocimetro", menu);
 		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Host.Taxi.rigidbody.isKinematic);
 
 		Run("click ResumeButton");
 		Assert.DoesNotContain("form ", Show());
+		Assert.Equal(0, Drawn("ventana_vacia"));
 		Assert.Equal(1, Drawn("velocimetro02"));
 		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Host.Taxi.rigidbody.isKinematic);
+		Assert.All(Host.Taxi.GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
 
 		Run("key Escape");
 		Run("click QuitButton");
@@ -258,6 +273,11 @@ public class HostJobTests : HostTestBase
 		Assert.Contains("[YesButton] \"Yes\"", ask);
 		Assert.Contains("[NoButton] \"No\"", ask);
 		Assert.DoesNotContain("OKButton", ask);
+		// Only a press answers: the release of a button leaves the question open.
+		GUIAskForm askForm = All<GUIAskForm>().Single();
+		askForm.Activity.GUILocalEvent("NoButton", askForm.noButton, EventType.MouseUp);
+		Assert.Equal(ask, Forms());
+		Assert.Equal(0f, Time.timeScale);
 		Run("click NoButton");
 		Assert.DoesNotContain("form ", Show());
 		Assert.Equal(1f, Time.timeScale);
@@ -367,7 +387,9 @@ public class HostJobTests : HostTestBase
 		Run("hit Hydrant 30");
 		Rigidbody body = hydrant.rigidbody;
 		Assert.False(body.isKinematic);
-		Assert.True(body.velocity.magnitude > 1);
+		// Pushed away from the taxi by half the impulse of the hit: at most half the hit speed.
+		Assert.InRange(body.velocity.magnitude, 1f, 15f);
+		Assert.True(Vector3.Dot(body.velocity, hydrant.transform.position - Host.Taxi.transform.position) > 0);
 		Assert.Contains("Hydrant at", Run("city").Split('\n').Single(l => l.EndsWith(" broken")));
 
 		// Its drag brings it to rest within a few seconds; then it goes after its live time of 5 s.
@@ -428,6 +450,14 @@ public class HostJobTests : HostTestBase
 		IconsPointAtTheOffers();
 		Host.Taxi.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Host.Frames(1);
+		IconsPointAtTheOffers();
+
+		// A map that already holds its bounding box (a copy of the city's, which made one) is sized by that box.
+		GameObject map = GameObject.Find("Minimap");
+		UnityEngine.Object.Instantiate(map);
+		UnityEngine.Object.Destroy(map);
+		Run("place 5000 5000");
+		Place(Vector3.zero);
 		IconsPointAtTheOffers();
 
 		// On a mission only the destination shows, with its own icon (seen from the spawn point, in the map's middle).

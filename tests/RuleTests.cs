@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,56 @@ public class RuleTests : TestBase
 		{
 			Notifications.RemoveListener("RuleEvent", low);
 			Notifications.RemoveListener("RuleEvent", high);
+		}
+	}
+
+	// While an event runs, a listener added on another thread waits for it to end: events of 0 to 3 arguments.
+	[Fact]
+	public void Notifications_added_on_another_thread_wait_for_the_running_event()
+	{
+		Thread other = null;
+		bool addedDuringEvent = false;
+		void AddElsewhere(Action add)
+		{
+			other = new Thread(() => add());
+			other.Start();
+			addedDuringEvent = other.Join(100);
+		}
+		void Check(Action invoke)
+		{
+			invoke();
+			other.Join();
+			Assert.False(addedDuringEvent);
+		}
+		Callback none = () => { };
+		Callback<int> one = a => { };
+		Callback<int, int> two = (a, b) => { };
+		Callback<int, int, int> three = (a, b, c) => { };
+		Callback start0 = () => AddElsewhere(() => Notifications.AddListener("Threaded", none));
+		Callback<int> start1 = a => AddElsewhere(() => Notifications<int>.AddListener("Threaded", one));
+		Callback<int, int> start2 = (a, b) => AddElsewhere(() => Notifications<int, int>.AddListener("Threaded", two));
+		Callback<int, int, int> start3 = (a, b, c) => AddElsewhere(() => Notifications<int, int, int>.AddListener("Threaded", three));
+		Notifications.AddListener("Threaded", start0);
+		Notifications<int>.AddListener("Threaded", start1);
+		Notifications<int, int>.AddListener("Threaded", start2);
+		Notifications<int, int, int>.AddListener("Threaded", start3);
+		try
+		{
+			Check(() => Notifications.Invoke("Threaded"));
+			Check(() => Notifications<int>.Invoke("Threaded", 1));
+			Check(() => Notifications<int, int>.Invoke("Threaded", 1, 2));
+			Check(() => Notifications<int, int, int>.Invoke("Threaded", 1, 2, 3));
+		}
+		finally
+		{
+			Notifications.RemoveListener("Threaded", start0);
+			Notifications.RemoveListener("Threaded", none);
+			Notifications<int>.RemoveListener("Threaded", start1);
+			Notifications<int>.RemoveListener("Threaded", one);
+			Notifications<int, int>.RemoveListener("Threaded", start2);
+			Notifications<int, int>.RemoveListener("Threaded", two);
+			Notifications<int, int, int>.RemoveListener("Threaded", start3);
+			Notifications<int, int, int>.RemoveListener("Threaded", three);
 		}
 	}
 

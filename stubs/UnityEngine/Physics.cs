@@ -15,11 +15,12 @@ namespace UnityEngine
         // A force acts for one fixed step: velocity changes by force / mass * fixedDeltaTime.
         public void AddForce(Vector3 force) => velocity += force * (Time.fixedDeltaTime / mass);
 
-        // Off-centre forces also turn the body (inertia taken as mass times 1 m²).
-        public void AddForceAtPosition(Vector3 force, Vector3 position)
+        // Off-centre forces also turn the body (inertia taken as mass times 1 m²); an impulse acts at once.
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
         {
-            AddForce(force);
-            angularVelocity += Vector3.Cross(position - transform.position, force) * (Time.fixedDeltaTime / mass);
+            float scale = (mode == ForceMode.Impulse ? 1f : Time.fixedDeltaTime) / mass;
+            velocity += force * scale;
+            angularVelocity += Vector3.Cross(position - transform.position, force) * scale;
         }
 
         // Asleep while nearly still, as at Unity's default sleep velocities.
@@ -36,6 +37,8 @@ namespace UnityEngine
             if (turn > 0) transform.rotation = Quaternion.AngleAxis(turn, angularVelocity) * transform.rotation;
         }
     }
+
+    public enum ForceMode { Force, Impulse }
 
     public class PhysicMaterial : Object { }
 
@@ -97,7 +100,6 @@ namespace UnityEngine
     {
         internal GameObject other;
         public Vector3 relativeVelocity { get; internal set; }
-        public Vector3 impactForceSum { get; internal set; }
         internal Collider collider;
         internal Rigidbody rigidbody;
         public ContactPoint[] contacts { get; internal set; }
@@ -179,7 +181,6 @@ namespace UnityEngine
                 collider = c,
                 rigidbody = r,
                 relativeVelocity = v,
-                impactForceSum = -v * (r != null ? r.mass : 1f),
                 contacts = new[] { new ContactPoint { point = (ps + po) * 0.5f, normal = (ps - po).normalized } },
             };
         }
