@@ -90,17 +90,17 @@ public class SimTaxi12 : Game
         set
         {
             debugMode = value;
-            DebugComponent debugComponent = base.gameObject.GetComponent<DebugComponent>();
+            DebugComponent debugComponent = gameObject.GetComponent<DebugComponent>();
             if (debugMode && debugComponent == null)
             {
-                base.gameObject.AddComponent<DebugComponent>();
+                gameObject.AddComponent<DebugComponent>();
                 // The component is fetched again after AddComponent so the offsets go to the
                 // instance that was just added.
-                debugComponent = base.gameObject.GetComponent<DebugComponent>();
+                debugComponent = gameObject.GetComponent<DebugComponent>();
                 debugComponent.xOffset = 10;
                 debugComponent.yOffset = 90;
             }
-            if ((bool)debugComponent)
+            if (debugComponent)
             {
                 debugComponent.enabled = debugMode;
             }
@@ -126,15 +126,15 @@ public class SimTaxi12 : Game
                         if (Camera.mainCamera != null)
                         {
                             Camera.mainCamera.far = 250f;
-                            MonoBehaviour monoBehaviour4 = Camera.mainCamera.GetComponent<DepthOfField34>();
-                            if (monoBehaviour4 != null)
+                            MonoBehaviour depthOfField = Camera.mainCamera.GetComponent<DepthOfField34>();
+                            if (depthOfField != null)
                             {
-                                monoBehaviour4.enabled = false;
+                                depthOfField.enabled = false;
                             }
-                            MonoBehaviour monoBehaviour5 = Camera.mainCamera.GetComponent<SSAOEffect>();
-                            if (monoBehaviour5 != null)
+                            MonoBehaviour ssao = Camera.mainCamera.GetComponent<SSAOEffect>();
+                            if (ssao != null)
                             {
-                                monoBehaviour5.enabled = false;
+                                ssao.enabled = false;
                             }
                         }
                         break;
@@ -145,15 +145,15 @@ public class SimTaxi12 : Game
                         if (Camera.mainCamera != null)
                         {
                             Camera.mainCamera.far = 360f;
-                            MonoBehaviour monoBehaviour2 = Camera.mainCamera.GetComponent<DepthOfField34>();
-                            if (monoBehaviour2 != null)
+                            MonoBehaviour depthOfField = Camera.mainCamera.GetComponent<DepthOfField34>();
+                            if (depthOfField != null)
                             {
-                                monoBehaviour2.enabled = true;
+                                depthOfField.enabled = true;
                             }
-                            MonoBehaviour monoBehaviour3 = Camera.mainCamera.GetComponent<SSAOEffect>();
-                            if (monoBehaviour3 != null)
+                            MonoBehaviour ssao = Camera.mainCamera.GetComponent<SSAOEffect>();
+                            if (ssao != null)
                             {
-                                monoBehaviour3.enabled = false;
+                                ssao.enabled = false;
                             }
                         }
                         break;
@@ -164,15 +164,15 @@ public class SimTaxi12 : Game
                         if (Camera.mainCamera != null)
                         {
                             Camera.mainCamera.far = 750f;
-                            MonoBehaviour monoBehaviour = Camera.mainCamera.GetComponent<DepthOfField34>();
-                            if (monoBehaviour != null)
+                            MonoBehaviour depthOfField = Camera.mainCamera.GetComponent<DepthOfField34>();
+                            if (depthOfField != null)
                             {
-                                monoBehaviour.enabled = true;
+                                depthOfField.enabled = true;
                             }
-                            MonoBehaviour monoBehaviour2 = Camera.mainCamera.GetComponent<SSAOEffect>();
-                            if (monoBehaviour2 != null)
+                            MonoBehaviour ssao = Camera.mainCamera.GetComponent<SSAOEffect>();
+                            if (ssao != null)
                             {
-                                monoBehaviour2.enabled = true;
+                                ssao.enabled = true;
                             }
                         }
                         break;
@@ -200,7 +200,7 @@ public class SimTaxi12 : Game
         activitiesServiceRoot = AddService<ActivitiesService>().Root;
         profileService = AddService<ProfileService>();
         // Aspect ratio of the desktop, used to keep the shape when width is clamped.
-        float num = (float)Screen.currentResolution.width / Convert.ToSingle(Screen.currentResolution.height);
+        float aspectRatio = Screen.currentResolution.width / Convert.ToSingle(Screen.currentResolution.height);
         // Width is kept between 1024 and 1280; outside that range height follows the aspect ratio.
         // Example: 1920x1080 gives 1281x721, from 1280/1.777 = 720 plus 1.
         if (Screen.currentResolution.width <= MAX_WIDTH && Screen.currentResolution.width >= MIN_WIDTH)
@@ -212,12 +212,12 @@ public class SimTaxi12 : Game
         else if (Screen.currentResolution.width > MAX_WIDTH)
         {
             ScreenWidth = MAX_WIDTH + 1;
-            ScreenHeight = Mathf.RoundToInt((float)MAX_WIDTH / num) + 1;
+            ScreenHeight = Mathf.RoundToInt(MAX_WIDTH / aspectRatio) + 1;
         }
         else
         {
             ScreenWidth = MIN_WIDTH + 1;
-            ScreenHeight = Mathf.RoundToInt((float)MIN_WIDTH / num) + 1;
+            ScreenHeight = Mathf.RoundToInt(MIN_WIDTH / aspectRatio) + 1;
         }
         Screen.SetResolution(ScreenWidth, ScreenHeight, true);
         Debug.Log("FINAL RESOLUTION: " + ScreenWidth + "," + ScreenHeight);
@@ -225,7 +225,7 @@ public class SimTaxi12 : Game
         nguiService.CreateMainUI(true);
         // NGUI is built only after the resolution is set, so its height matches ScreenHeight.
         nguiService.UpdateHeight(ScreenHeight);
-        audioSourceGeneral = base.gameObject.AddComponent<AudioSource>();
+        audioSourceGeneral = gameObject.AddComponent<AudioSource>();
         audioClipMenu = (AudioClip)Resources.Load("Audio/menu taxi");
         audioClipManhattan = (AudioClip)Resources.Load("Audio/noiseManhattan");
         DebugMode = true;
@@ -409,21 +409,20 @@ public class SimTaxi12 : Game
         }
         else
         {
-            float variable = Game.Blackboard.GetVariable<float>("fx_volume");
-            AudioSource[] array = (AudioSource[])(object)UnityEngine.Object.FindObjectsOfType(typeof(AudioSource));
-            AudioSource[] array2 = array;
-            foreach (AudioSource audioSource in array2)
+            float effectsVolume = Game.Blackboard.GetVariable<float>("fx_volume");
+            AudioSource[] audioSources = (AudioSource[])UnityEngine.Object.FindObjectsOfType(typeof(AudioSource));
+            foreach (AudioSource audioSource in audioSources)
             {
                 // The player's sounds are set through SoundController instead.
-                if (!(audioSource == audioSourceGeneral) && !(audioSource.transform.parent != null && ((Component)audioSource.transform.parent).tag == "Player"))
+                if (audioSource != audioSourceGeneral && !(audioSource.transform.parent != null && audioSource.transform.parent.tag == "Player"))
                 {
-                    audioSource.volume = variable;
+                    audioSource.volume = effectsVolume;
                 }
             }
-            GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
-            if (gameObject != null)
+            GameObject player = GameObject.FindGameObjectWithTag("Player");
+            if (player != null)
             {
-                gameObject.GetComponent<SoundController>().SetFXVolume(variable);
+                player.GetComponent<SoundController>().SetFXVolume(effectsVolume);
             }
         }
         if (profileService != null)
