@@ -23,8 +23,7 @@ public class CityActivity : Activity
             trafficService.StopSimulation();
             trafficService.DeInitialize();
 
-            GameObject originalTrafficService = trafficService.gameObject;
-            DestroyImmediate(originalTrafficService);
+            DestroyImmediate(trafficService.gameObject);
         }
         // The cursor is made visible again on leaving the city.
         Screen.showCursor = true;
@@ -38,11 +37,11 @@ public class CityActivity : Activity
 
     private void InitializeTrafficSimulation()
     {
-        GameObject originalTrafficService = GameObject.FindWithTag("TrafficService");
+        GameObject trafficServiceObject = GameObject.FindWithTag("TrafficService");
         // Without this object only a warning is logged, and the city runs without traffic.
-        if (originalTrafficService != null)
+        if (trafficServiceObject != null)
         {
-            trafficService = originalTrafficService.GetComponent<TrafficService>();
+            trafficService = trafficServiceObject.GetComponent<TrafficService>();
             trafficService.Initialize();
             trafficService.StartSimulation();
         }

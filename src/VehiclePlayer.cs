@@ -24,10 +24,10 @@ public class VehiclePlayer : VehicleCar
     {
         // Length is taken from the z scale of the first child collider, so a car prefab needs a
         // collider whose local scale matches the car's length.
-        this.Length = ((Collider)base.gameObject.GetComponentInChildren<Collider>()).transform.localScale.z;
-        this.rigidBody = base.gameObject.GetComponentInChildren<Rigidbody>();
+        this.Length = gameObject.GetComponentInChildren<Collider>().transform.localScale.z;
+        this.rigidBody = gameObject.GetComponentInChildren<Rigidbody>();
         // Caps spin speed at 10 rad/s so a hard hit cannot leave the car spinning wildly.
-        this.rigidBody.maxAngularVelocity = 1f * 10;
+        this.rigidBody.maxAngularVelocity = 10f;
     }
 
     protected override void Update()
@@ -47,24 +47,24 @@ public class VehiclePlayer : VehicleCar
             // particles.
             if (magnitude > velocityLimitAfterCollision && particleCollision != null)
             {
-                Vector3 vector = Vector3.up * 0.5f;
+                Vector3 sparkOffset = Vector3.up * 0.5f;
                 ContactPoint[] contacts = collision.contacts;
                 foreach (ContactPoint contactPoint in contacts)
                 {
                     // One effect per contact point, lowered half a unit and turned to face along
                     // the contact normal.
-                    UnityEngine.Object.Instantiate(particleCollision, contactPoint.point - vector, Quaternion.FromToRotation(Vector3.up, contactPoint.normal));
+                    UnityEngine.Object.Instantiate(particleCollision, contactPoint.point - sparkOffset, Quaternion.FromToRotation(Vector3.up, contactPoint.normal));
                 }
             }
-            VehicleCar componentInChildren = ((Component)collision.transform.parent).GetComponentInChildren<VehicleCar>();
-            if (componentInChildren != null)
+            VehicleCar otherCar = collision.transform.parent.GetComponentInChildren<VehicleCar>();
+            if (otherCar != null)
             {
                 // Both cars must share a parent: the other car's component is looked up from the
                 // collider's parent, and hits on anything else only give sparks.
-                base.rigidbody.velocity *= 0.075f;
-                base.rigidbody.angularVelocity *= 0.075f;
-                componentInChildren.OnCollision(collision);
-                Notifications<GameObject, float>.Invoke("OnVehicleImpact", ((Component)collision.transform.parent).gameObject, magnitude);
+                rigidbody.velocity *= 0.075f;
+                rigidbody.angularVelocity *= 0.075f;
+                otherCar.OnCollision(collision);
+                Notifications<GameObject, float>.Invoke("OnVehicleImpact", collision.transform.parent.gameObject, magnitude);
             }
         }
     }
