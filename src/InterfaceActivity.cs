@@ -6,8 +6,7 @@ public class InterfaceActivity : GUIActivity
 {
 	/// <summary>
 	/// Offset in GUI pixels from the screen edge for the speedometer, level marker and mission
-	/// timer; the level marker uses a literal 20 for its y instead of ymargin, so both must change
-	/// together.
+	/// timer.
 	/// </summary>
 	private const float xmargin = 20;
 	private const float ymargin = 20;
@@ -437,9 +436,9 @@ public class InterfaceActivity : GUIActivity
         // Calculamos la velocidad actual del taxi en km/h
 		float velo = carDynamics.velo*3.6f;
         // Calculamos la fracción del recorrido de la aguja correspondiente a la velocidad actual
-		float markAngle1 = Mathf.Clamp(velo / maxSpeed, 0.0f, 1.0f);
+		float speedFraction = Mathf.Clamp(velo / maxSpeed, 0.0f, 1.0f);
         // Aplicamos la rotación de la aguja sobre el pivote, centro de la aguja
-		GUIUtility.RotateAroundPivot(markAngle1 * totalAngle + markAngle, new Vector2(rect.x + rect.width * 0.5f, rect.y + rect.height * 0.5f));
+		GUIUtility.RotateAroundPivot(speedFraction * totalAngle + markAngle, new Vector2(rect.x + rect.width * 0.5f, rect.y + rect.height * 0.5f));
         // Pintamos la aguja en el velocímetro
 		GUI.DrawTexture(rect, velocimeterMarkTexture);
         // Dejamos la matriz de configuración de la GUI tal cual se encontraba antes de salir de la función
@@ -453,7 +452,7 @@ public class InterfaceActivity : GUIActivity
 	private void DrawLevel()
 	{
 		// Pintamos el marcador y la barra (la barra representa el porcentaje de dinero que poseemos para pasar al siguiente tier)
-		GUI.DrawTexture(new Rect(xmargin, 20, levelTexture.width, levelTexture.height), levelTexture);
+		GUI.DrawTexture(new Rect(xmargin, ymargin, levelTexture.width, levelTexture.height), levelTexture);
         // Fraction of the next tier's price that has been earned, used as the bar's width factor;
         // for example, 500 out of 2000 fills a quarter of the bar.
         float money = 0.0f;
@@ -491,7 +490,7 @@ public class InterfaceActivity : GUIActivity
         {
             // Pintamos la misión (el color corresponde al tipo de misión)
             if (missionControl.CurrentMission.Type == MissionType.GoTo) {
-                GUI.DrawTexture(new Rect(xmargin*2 + levelTexture.width, 20, missionGrisTexture.width, missionGrisTexture.height), missionGrisTexture);
+                GUI.DrawTexture(new Rect(xmargin*2 + levelTexture.width, ymargin, missionGrisTexture.width, missionGrisTexture.height), missionGrisTexture);
 
                 GUI.DrawTexture(new Rect(Screen.width - missionTimeTexture.width - xmargin, ymargin, missionTimeTexture.width, missionTimeTexture.height), missionTimeTexture);
                 GUI.Label(new Rect(Screen.width - missionTimeTexture.width - xmargin + 15, ymargin+35, 100, 30), Localization.instance.Get("ID_GAME_005"), textStyle);
@@ -522,7 +521,7 @@ public class InterfaceActivity : GUIActivity
             }
             else
             {
-                GUI.DrawTexture(new Rect(xmargin*2 + levelTexture.width, 20, missionVerdeTexture.width, missionVerdeTexture.height), missionVerdeTexture);
+                GUI.DrawTexture(new Rect(xmargin*2 + levelTexture.width, ymargin, missionVerdeTexture.width, missionVerdeTexture.height), missionVerdeTexture);
                 
                 GUI.DrawTexture(new Rect(Screen.width - missionTimeTexture.width - xmargin, ymargin, missionTimeTexture.width, missionTimeTexture.height), missionTimeTexture);
                 GUI.Label(new Rect(Screen.width - missionTimeTexture.width - xmargin + 15, ymargin+35, 100, 30), Localization.instance.Get("ID_GAME_005"), textStyle);
@@ -619,9 +618,9 @@ public class InterfaceActivity : GUIActivity
 		
 		if( aux != null )
 		{
-			Rigidbody[] ren =aux.GetComponentsInChildren<Rigidbody>();
+			Rigidbody[] bodies =aux.GetComponentsInChildren<Rigidbody>();
 			
-			foreach(Rigidbody r in ren)
+			foreach(Rigidbody r in bodies)
 			{
 				// A kinematic Rigidbody is not moved by physics, which holds the taxi still while
 				// a window is open.

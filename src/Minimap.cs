@@ -60,17 +60,17 @@ public class Minimap : BaseBehaviour
 		set {
 			// Before the player changes, the old player's icon is dropped from the list.
 			if (minimapIconList != null && playerTransform != null) {
-				MinimapIcon emptyIcon = null;
+				MinimapIcon playerIcon = null;
 
 				foreach (MinimapIcon icon in minimapIconList) {
 					if (icon.gameObject == playerTransform.gameObject) {
-						emptyIcon = icon;
+						playerIcon = icon;
 						break;
 					}
 				}
 
-				if (emptyIcon != null) {
-					minimapIconList.Remove (emptyIcon);
+				if (playerIcon != null) {
+					minimapIconList.Remove (playerIcon);
 				}
 			}
 

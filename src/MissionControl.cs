@@ -653,7 +653,7 @@ public class MissionControl : MonoBehaviour
 		
 		if (cheatFactor > 0.0f)
 		{
-			ret = (int)MathHelper.Lerp(2.0f, (float)ret, 1.0f - cheatFactor);
+			ret = (int)MathHelper.Lerp(2.0f, ret, 1.0f - cheatFactor);
 		}
 		
 		return ret;
