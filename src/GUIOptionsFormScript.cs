@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class GUIOptionsFormScript : FormScript {
 	
@@ -7,8 +6,6 @@ public class GUIOptionsFormScript : FormScript {
 	private UISlider uiFXSlider;
 	private Transform uiMarco;
 	private UIPopupList uiPopupQuality;
-	
-	private static Dictionary<string, int> cb;
 	
 	public override void Start() {
 		

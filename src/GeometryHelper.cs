@@ -126,12 +126,12 @@ public sealed class GeometryHelper
         Vector3 direction = ray.direction;
         // A direction perpendicular to the ray in XZ, so the second line is the perpendicular
         // through the point.
-        Vector3 up = Vector3.Cross(direction, Vector3.up);
+        Vector3 perpendicular = Vector3.Cross(direction, Vector3.up);
 
         Vector2 p1 = new Vector2(origin.x, origin.z);
         Vector2 p2 = new Vector2(origin.x + ray.direction.x, origin.z + direction.z);
         Vector2 p3 = new Vector2(point.x, point.z);
-        Vector2 p4 = new Vector2(point.x + up.x, point.z + up.z);
+        Vector2 p4 = new Vector2(point.x + perpendicular.x, point.z + perpendicular.z);
         Vector2 intersection = Vector2.zero;
 
         LineIntersection(p1, p2, p3, p4, ref intersection);

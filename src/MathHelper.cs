@@ -62,7 +62,7 @@ public sealed class MathHelper {
 	public static float WrapAngle(float angle) {
 		// IEEERemainder rounds to the nearest multiple and returns a value in [-π, π]. The checks
 		// below settle the boundaries to (-π, π], so 3π/2 becomes -π/2.
-		angle = (float)System.Math.IEEERemainder(angle, (double)(System.Math.PI * 2));
+		angle = (float)System.Math.IEEERemainder(angle, System.Math.PI * 2);
 		if (angle <= -(float)System.Math.PI) {
 			angle += (float)System.Math.PI * 2;
 		} else if (angle > (float)System.Math.PI) {

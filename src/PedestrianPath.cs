@@ -97,12 +97,12 @@ public class PedestrianPath : MonoBehaviour
 				break;
 			}
 			
-			GameObject obj = rootPool.Get(str_pedestrian, false);
-			obj.transform.parent = pedestrianPathService.rootPedetrians;
+			GameObject pedestrian = rootPool.Get(str_pedestrian, false);
+			pedestrian.transform.parent = pedestrianPathService.rootPedetrians;
 
-			if(obj != null)
+			if(pedestrian != null)
 			{
-				PedestrianScript script = obj.GetComponent<PedestrianScript>();
+				PedestrianScript script = pedestrian.GetComponent<PedestrianScript>();
 				
 				// get a random point from the path
 				PedestrianPoint fromPoint = pathPoints[RandomHelper.IntInterval(0, count)];

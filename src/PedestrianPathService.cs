@@ -281,7 +281,7 @@ public class PedestrianPathService : GameService
 			
 			count ++;
 			
-			GameObject go = null;
+			GameObject prefab = null;
 			string name = string.Empty;
 			
 			for(int i = 0; i < path.density; ++i)
@@ -290,29 +290,29 @@ public class PedestrianPathService : GameService
 
 				switch(PedestrianModel){
 				case 0:
-					go = loadedPed00;
+					prefab = loadedPed00;
 					name = path00;
 					break;
 				case 1:
-					go = loadedPed01;
+					prefab = loadedPed01;
 					name = path01;
 					break;
 				case 2:
-					go = loadedPed02;
+					prefab = loadedPed02;
 					name = path02;
 					break;
 				case 3:
 				case 4:
-					go = loadedPed03;
+					prefab = loadedPed03;
 					name = path03;
 					break;
 				}
 
-				GameObject _go = (GameObject)GameObject.Instantiate(go);
+				GameObject instance = (GameObject)GameObject.Instantiate(prefab);
 				// The instance name is the key Init passes to rootPool.Get, so it must match the
 				// names used there.
-				_go.name = name;
-				poolPedestrians.Pool(_go);
+				instance.name = name;
+				poolPedestrians.Pool(instance);
 			}
 		}
 		
