@@ -291,8 +291,8 @@ public class AnimationController : BaseBehaviour {
         else // When grounded
         {
             // Update animation state to landing, when back on the ground after a fall or a jump;
-            // a jump that has not left the ground yet keeps its state
-            if (this.state == CharacterState.Falling || this.state == CharacterState.Jumping)
+            // a jump that has not left the ground yet keeps its state, and a landing stands until Land
+            if (this.state == CharacterState.Falling || this.state == CharacterState.Jumping || this.state == CharacterState.Landing)
             {
                 // when falling prepare landing for few frames
                 if (this.state == CharacterState.Falling || this.canLand)

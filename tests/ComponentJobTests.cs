@@ -96,7 +96,8 @@ public class ComponentJobTests : TestBase
 		Assert.Equal(1f, anim["idle"].weight);
 		Assert.Equal(0f, anim["walking"].weight);
 
-		// A jump takes off, stays a jump in the air and lands back on the ground.
+		// A jump takes off, stays a jump in the air and lands back on the ground; standing still,
+		// the landing lasts the land clip's length (1 s, 50 frames) and then turns stationary.
 		hero.SendMessage("OnJump");
 		Engine.Frame();
 		Assert.Equal(CharacterState.Jumping, controller.state);
@@ -104,9 +105,10 @@ public class ComponentJobTests : TestBase
 		Engine.Frame();
 		Assert.Equal(CharacterState.Jumping, controller.state);
 		locomotion.Velocity = Vector3.zero;
-		Engine.Frame();
-		Assert.Equal(CharacterState.Landing, controller.state);
-		Engine.Frame();
+		int landingFrames = 0;
+		for (Engine.Frame(); controller.state == CharacterState.Landing && landingFrames < 100; Engine.Frame())
+			landingFrames++;
+		Assert.Equal(50, landingFrames);
 		Assert.Equal(CharacterState.Stationary, controller.state);
 
 		// Clips on a model below the controller's object, given as its target.
